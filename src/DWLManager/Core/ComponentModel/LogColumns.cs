@@ -1,0 +1,11 @@
+using System;
+
+namespace DWLManager.Core.ComponentModel
+{
+    [Flags]
+    public enum LogColumns
+    {
+        Time = 1,
+        Message = 2
+    }
+}
