@@ -53,10 +53,7 @@ namespace DWLManager.DownloadManager
         public void Stop(DownloadStatus status)
         {
             requested = status;
-
-            WebRequest current = request;
-            if (current != null)
-                current.Abort();
+            FtpExplorer.Abort(request);
         }
 
         private void Run(bool resume)

@@ -63,9 +63,21 @@ namespace DWLManager.FtpManager
 
         public void Abort()
         {
-            FtpWebRequest current = request;
-            if (current != null)
-                current.Abort();
+            Abort(request);
+        }
+
+        /// <summary>
+        /// Прерывает запрос; Mono при этом бросает WebException в вызывающем потоке.
+        /// </summary>
+        public static void Abort(WebRequest current)
+        {
+            try
+            {
+                if (current != null)
+                    current.Abort();
+            }
+            catch (WebException)
+            { }
         }
 
         /// <summary>

@@ -15,36 +15,17 @@ namespace DWLManager.DownloadManager.Presentation
     /// <summary>
     /// Страница Менеджера Закачек.
     /// </summary>
-    public sealed class DownloadPage : IPage
+    public sealed class DownloadPage : GridPage
     {
         static readonly string QueueFile = Path.Combine(Config.Folder, "queue.txt");
 
         readonly ToolStripComboBox address = new ToolStripComboBox();
 
         public DownloadPage()
+            : base(typeof(QueueColumns), "$Downloads")
         {
-            DisplayControl = new DataGridView
-            {
-                Dock = DockStyle.Fill,
-                ReadOnly = true,
-                AllowUserToAddRows = false,
-                RowHeadersVisible = false,
-                SelectionMode = DataGridViewSelectionMode.FullRowSelect
-            };
-            foreach (string name in Enum.GetNames(typeof(QueueColumns)))
-                DisplayControl.Columns.Add(name, "$" + name);
-
-            ContextMenu = new ContextMenuStrip();
-            ContextMenu.Items.AddRange(Commands());
-            DisplayControl.ContextMenuStrip = ContextMenu;
-
-            ToolStripMenuItem menu = new ToolStripMenuItem("$Downloads");
-            menu.DropDownItems.AddRange(Commands());
-            MainMenu = new MenuStrip();
-            MainMenu.Items.Add(menu);
-
+            DisplayControl.ReadOnly = true;
             address.Width = 300;
-            ToolBar = new ToolStrip();
             ToolBar.Items.AddRange(new ToolStripItem[]
             {
                 address,
@@ -59,7 +40,7 @@ namespace DWLManager.DownloadManager.Presentation
                 QueueManager.Instance.Load(QueueFile);
         }
 
-        private ToolStripItem[] Commands()
+        protected override ToolStripItem[] Commands()
         {
             return new ToolStripItem[]
             {
@@ -128,7 +109,7 @@ namespace DWLManager.DownloadManager.Presentation
         /// <summary>
         /// Обновляет строки таблицы, меняя только изменившиеся ячейки.
         /// </summary>
-        public void ProcessState()
+        public override void ProcessState()
         {
             List<DownloadProcess> shown = QueueManager.Instance.Downloads
                 .Where(d => Filter == null || d.Status == Filter).ToList();
@@ -187,7 +168,7 @@ namespace DWLManager.DownloadManager.Presentation
             get { return DisplayControl.Rows.Cast<DataGridViewRow>().Select(r => (Guid)r.Tag).ToList(); }
         }
 
-        public string CurrentStatus
+        public override string CurrentStatus
         {
             get
             {
@@ -196,15 +177,9 @@ namespace DWLManager.DownloadManager.Presentation
             }
         }
 
-        public Page PageType
+        public override Page PageType
         {
             get { return Page.DownloadManager; }
         }
-
-        public DataGridView DisplayControl { get; private set; }
-        public ContextMenuStrip ColumnsMenu { get; private set; }
-        public ContextMenuStrip ContextMenu { get; private set; }
-        public MenuStrip MainMenu { get; private set; }
-        public ToolStrip ToolBar { get; private set; }
     }
 }

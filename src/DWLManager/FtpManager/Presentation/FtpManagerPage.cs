@@ -14,35 +14,17 @@ namespace DWLManager.FtpManager.Presentation
     /// <summary>
     /// Страница Файлового Менеджера.
     /// </summary>
-    public sealed class FtpManagerPage : IPage
+    public sealed class FtpManagerPage : GridPage
     {
         readonly ToolStripComboBox address = new ToolStripComboBox();
         List<FtpEntry> listed;
+        volatile string status = "";
 
         public FtpManagerPage()
+            : base(typeof(ExplorerColumns), "$Ftp")
         {
-            DisplayControl = new DataGridView
-            {
-                Dock = DockStyle.Fill,
-                ReadOnly = true,
-                AllowUserToAddRows = false,
-                RowHeadersVisible = false,
-                SelectionMode = DataGridViewSelectionMode.FullRowSelect
-            };
-            foreach (string name in Enum.GetNames(typeof(ExplorerColumns)))
-                DisplayControl.Columns.Add(name, "$" + name);
-
-            ContextMenu = new ContextMenuStrip();
-            ContextMenu.Items.AddRange(Commands());
-            DisplayControl.ContextMenuStrip = ContextMenu;
-
-            ToolStripMenuItem menu = new ToolStripMenuItem("$Ftp");
-            menu.DropDownItems.AddRange(Commands());
-            MainMenu = new MenuStrip();
-            MainMenu.Items.Add(menu);
-
+            DisplayControl.ReadOnly = true;
             address.Width = 300;
-            ToolBar = new ToolStrip();
             ToolBar.Items.AddRange(new ToolStripItem[]
             {
                 address,
@@ -54,7 +36,7 @@ namespace DWLManager.FtpManager.Presentation
             });
         }
 
-        private ToolStripItem[] Commands()
+        protected override ToolStripItem[] Commands()
         {
             return new ToolStripItem[]
             {
@@ -83,7 +65,7 @@ namespace DWLManager.FtpManager.Presentation
         public void Go(Uri folder)
         {
             address.Text = folder.AbsoluteUri;
-            CurrentStatus = "Listing " + folder.AbsolutePath;
+            status = "Listing " + folder.AbsolutePath;
 
             new Thread(() =>
             {
@@ -95,7 +77,7 @@ namespace DWLManager.FtpManager.Presentation
                 {
                     Log.Write("Listing failed: " + ex.Message);
                 }
-                CurrentStatus = "";
+                status = "";
             }) { IsBackground = true }.Start();
         }
 
@@ -106,7 +88,7 @@ namespace DWLManager.FtpManager.Presentation
                     uri.Scheme == Uri.UriSchemeFtp) ? uri : null;
         }
 
-        public void ProcessState()
+        public override void ProcessState()
         {
             List<FtpEntry> entries = Interlocked.Exchange(ref listed, null);
             if (entries == null)
@@ -135,17 +117,14 @@ namespace DWLManager.FtpManager.Presentation
             get { return DisplayControl.SelectedRows.Cast<DataGridViewRow>().Select(r => (FtpEntry)r.Tag).ToList(); }
         }
 
-        public string CurrentStatus { get; private set; } = "";
+        public override string CurrentStatus
+        {
+            get { return status; }
+        }
 
-        public Page PageType
+        public override Page PageType
         {
             get { return Page.FtpExplorer; }
         }
-
-        public DataGridView DisplayControl { get; private set; }
-        public ContextMenuStrip ColumnsMenu { get; private set; }
-        public ContextMenuStrip ContextMenu { get; private set; }
-        public MenuStrip MainMenu { get; private set; }
-        public ToolStrip ToolBar { get; private set; }
     }
 }

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
-using DWLManager.Configuration;
 using DWLManager.HostManager.Configuration;
 using DWLManager.Workspace.ComponentModel;
 using static DWLManager.Workspace.Forms.ToolStripExtensions;
@@ -12,34 +11,18 @@ namespace DWLManager.HostManager.Presentation
     /// <summary>
     /// Страница Менеджера Хостов: список серверов FTP.
     /// </summary>
-    public sealed class HostManagerPage : IPage
+    public sealed class HostManagerPage : GridPage
     {
         readonly string hostsFile;
+        readonly Action<Uri> connect;
 
         /// <param name="hostsFile">Файл списка хостов.</param>
         /// <param name="connect">Открывает адрес хоста в Файловом Менеджере.</param>
         public HostManagerPage(string hostsFile, Action<Uri> connect)
+            : base(typeof(HostManagerColumns), "$Hosts")
         {
             this.hostsFile = hostsFile;
-
-            DisplayControl = new DataGridView
-            {
-                Dock = DockStyle.Fill,
-                AllowUserToAddRows = false,
-                SelectionMode = DataGridViewSelectionMode.FullRowSelect
-            };
-            foreach (string name in Enum.GetNames(typeof(HostManagerColumns)))
-                DisplayControl.Columns.Add(name, "$" + name);
-
-            ContextMenu = new ContextMenuStrip();
-            ContextMenu.Items.AddRange(Commands(connect));
-            DisplayControl.ContextMenuStrip = ContextMenu;
-
-            ToolStripMenuItem menu = new ToolStripMenuItem("$Hosts");
-            menu.DropDownItems.AddRange(Commands(connect));
-            MainMenu = new MenuStrip();
-            MainMenu.Items.Add(menu);
-            ToolBar = new ToolStrip();
+            this.connect = connect;
 
             if (File.Exists(hostsFile))
             {
@@ -49,7 +32,7 @@ namespace DWLManager.HostManager.Presentation
             DisplayControl.CellValueChanged += (o, e) => Save();
         }
 
-        private ToolStripItem[] Commands(Action<Uri> connect)
+        protected override ToolStripItem[] Commands()
         {
             return new ToolStripItem[]
             {
@@ -90,24 +73,18 @@ namespace DWLManager.HostManager.Presentation
                 String.Join("\t", r.Cells.Cast<DataGridViewCell>().Select(c => c.Value))));
         }
 
-        public void ProcessState()
+        public override void ProcessState()
         {
         }
 
-        public string CurrentStatus
+        public override string CurrentStatus
         {
             get { return DisplayControl.Rows.Count + " hosts"; }
         }
 
-        public Page PageType
+        public override Page PageType
         {
             get { return Page.HostManager; }
         }
-
-        public DataGridView DisplayControl { get; private set; }
-        public ContextMenuStrip ColumnsMenu { get; private set; }
-        public ContextMenuStrip ContextMenu { get; private set; }
-        public MenuStrip MainMenu { get; private set; }
-        public ToolStrip ToolBar { get; private set; }
     }
 }
