@@ -24,7 +24,7 @@ namespace DWLManager.Tests
         }
 
         /// <summary>
-        /// Serves Content only to a request that sends back the cookie set by the first reply.
+        /// Отдаёт Content только запросу, вернувшему куки, установленные первым ответом.
         /// </summary>
         static Uri Serve(string name)
         {

@@ -30,7 +30,7 @@ namespace DWLManager.Tests
         }
 
         /// <summary>
-        /// Runs the page's items through ConditionProcessor, as on idle, and returns the item with that tag.
+        /// Обрабатывает элементы через ConditionProcessor, как при простое, и возвращает элемент с этим условием.
         /// </summary>
         public static ToolStripItem Item(IPage page, ToolStripItemCollection items, string condition)
         {

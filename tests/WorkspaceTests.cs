@@ -25,13 +25,15 @@ namespace DWLManager.Tests
             log.LogColumns = LogColumns.Message;
             Config.Query<QueueManagerOptions>().SuspendQueue = true;
             Application.RaiseIdle(EventArgs.Empty);
+            bool suspendChecked = ((ToolStripMenuItem)form.TrayMenu.Items[1]).Checked;
+            Config.Query<QueueManagerOptions>().SuspendQueue = false;
 
             ToolStripMenuItem toolbarItem = AllItems(form.MainMenuStrip.Items).OfType<ToolStripMenuItem>()
                 .Single(i => (string)i.Tag == "ElementVisible, IsToolbarVisible");
             Assert.False(form.ToolBar.Visible);
             Assert.False(toolbarItem.Checked);
             Assert.False(form.LogView.Columns["Time"].Visible);
-            Assert.True(((ToolStripMenuItem)form.TrayMenu.Items[1]).Checked);
+            Assert.True(suspendChecked);
 
             toolbarItem.PerformClick();
             Application.RaiseIdle(EventArgs.Empty);
@@ -42,7 +44,6 @@ namespace DWLManager.Tests
             Assert.Equal("File name", form.CurrentPage.DisplayControl.Columns["FileName"].HeaderText);
 
             log.LogColumns = LogColumns.Time | LogColumns.Message;
-            Config.Query<QueueManagerOptions>().SuspendQueue = false;
             form.Hide();
         }
 
