@@ -10,6 +10,8 @@ using DWLManager.DownloadManager;
 using DWLManager.DownloadManager.Configuration;
 using DWLManager.DownloadManager.Network.ObjectModel;
 using DWLManager.DownloadManager.Presentation;
+using DWLManager.FtpManager.Presentation;
+using DWLManager.Workspace.State;
 using Xunit;
 
 namespace DWLManager.Tests
@@ -75,6 +77,8 @@ namespace DWLManager.Tests
             Guid failed = QueueManager.Instance.Add(new Uri("http://127.0.0.1:" + Helpers.FreePort() + "/failed.bin"));
             Assert.Equal(DownloadStatus.Finished, Finish(finished));
             Assert.Equal(DownloadStatus.Failed, Finish(failed));
+            Assert.Equal(State.Enabled, ConditionProcessor.Functors[EnableConditions.FtpManager |
+                EnableConditions.HasAny](new FtpManagerPage()));
             page.ProcessState();
             Func<string, bool> enabled = condition =>
                 Helpers.Item(page, page.ContextMenu.Items, "DownloadManager, " + condition).Enabled;

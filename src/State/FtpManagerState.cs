@@ -39,7 +39,7 @@ namespace DWLManager.Workspace.State
 
             try
             {
-                foreach (Guid guid in ((DownloadPage)page).AllDownloads)
+                foreach (Guid guid in QueueManager.Instance.Downloads.Select(d => d.Id))
                 {
                     if (QueueManager.Instance.QueryStatus(guid) ==
                         DownloadStatus.Finished)
