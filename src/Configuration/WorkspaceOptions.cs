@@ -8,11 +8,6 @@ namespace DWLManager.Workspace.Configuration
         HideIcon
     }
 
-    public enum Theme
-    {
-        Default
-    }
-
     /// <summary>
     /// Настройки рабочего пространства.
     /// </summary>
@@ -22,7 +17,6 @@ namespace DWLManager.Workspace.Configuration
         public bool StatusBarVisible = true;
         public bool ToolbarVisible = true;
         public MinimizedState MinimizedState;
-        public Theme Theme;
     }
 
     /// <summary>

@@ -63,9 +63,6 @@ namespace DWLManager.Workspace.State
             form.TrayIconVisible = (Config.Query<WorkspaceOptions>().MinimizedState !=
                                     MinimizedState.HideIcon);
 
-            // Темы
-            Theme theme = workSpce.Theme;
-
             // Обработка журнала
             LogOptions logOpt = Config.Query<LogOptions>();
             this.ProcessGridColumns<Core.ComponentModel.LogColumns>(form.LogView, (int)logOpt.LogColumns,
