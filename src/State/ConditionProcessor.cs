@@ -65,11 +65,11 @@ namespace DWLManager.Workspace.State
             foreach (var mi in type.GetMethods(System.Reflection.BindingFlags.Static |
                                                System.Reflection.BindingFlags.Public))
             {
-                var attrs = Attribute.GetCustomAttribute(mi, typeof(EnableConditionAttribute))
+                var attribute = Attribute.GetCustomAttribute(mi, typeof(EnableConditionAttribute))
                     as EnableConditionAttribute;
 
-                if (attrs != null)
-                    Functors.Add(category | attrs.Conditions,
+                if (attribute != null)
+                    Functors.Add(category | attribute.Conditions,
                         (ConditionCallBack)Delegate.CreateDelegate(typeof(ConditionCallBack), mi));
             }
         }
@@ -117,8 +117,8 @@ namespace DWLManager.Workspace.State
             else if ((conditions & EnableConditions.HostManager) == EnableConditions.HostManager)
                 mask = EnableConditions.HostManager;
 
-            bool? cond, visi;
-            cond = visi = null;
+            bool? isEnabled, isChecked;
+            isEnabled = isChecked = null;
 
             // Выполнение функционалов
             foreach (int value in conditionValues)
@@ -153,19 +153,19 @@ namespace DWLManager.Workspace.State
                             enableState = null;
 
                         if (checkState.HasValue)
-                            visi = checkState.Value;
+                            isChecked = checkState.Value;
 
                         if (enableState.HasValue)
-                            cond = enableState.Value;
+                            isEnabled = enableState.Value;
                     }
                 }
             }
 
-            if (visi.HasValue)
-                (item as ToolStripMenuItem).SetChecked(visi.Value);
+            if (isChecked.HasValue)
+                (item as ToolStripMenuItem).SetChecked(isChecked.Value);
 
-            if (cond.HasValue)
-                item.SetEnable(cond.Value);
+            if (isEnabled.HasValue)
+                item.SetEnable(isEnabled.Value);
         }
 
         /// <summary>
@@ -175,20 +175,20 @@ namespace DWLManager.Workspace.State
         /// <returns>Состояние элемента.</returns>
         private State ExecuteCondition(EnableConditions condition)
         {
-            State cond = State.Default;
+            State state = State.Default;
 
-            if (Cache.TryGetValue(condition, out cond) == false)
+            if (Cache.TryGetValue(condition, out state) == false)
             {
                 ConditionCallBack conditionCB = null;
 
                 if (Functors.TryGetValue(condition, out conditionCB) == false)
                     return State.Default;
 
-                cond = conditionCB(Page);
-                Cache.Add(condition, cond);
+                state = conditionCB(Page);
+                Cache.Add(condition, state);
             }
 
-            return cond;
+            return state;
         }
 
         /// <summary>

@@ -40,18 +40,18 @@ namespace DWLManager.Workspace.State
         /// </summary>
         private void InternalProcessControls()
         {
-            WorkspaceOptions workSpce = Config.Query<WorkspaceOptions>();
+            WorkspaceOptions workspaceOptions = Config.Query<WorkspaceOptions>();
             ConditionProcessor proc = new ConditionProcessor(form.CurrentPage);
 
             // Видимость компонентов рабочего пространства
-            if (form.LogVisible != workSpce.LogVisible)
-                form.LogVisible = workSpce.LogVisible;
+            if (form.LogVisible != workspaceOptions.LogVisible)
+                form.LogVisible = workspaceOptions.LogVisible;
 
-            if (form.StatusBar.Visible != workSpce.StatusBarVisible)
-                form.StatusBar.Visible = workSpce.StatusBarVisible;
+            if (form.StatusBar.Visible != workspaceOptions.StatusBarVisible)
+                form.StatusBar.Visible = workspaceOptions.StatusBarVisible;
 
-            if (form.ToolBar.Visible != workSpce.ToolbarVisible)
-                form.ToolBar.Visible = workSpce.ToolbarVisible;
+            if (form.ToolBar.Visible != workspaceOptions.ToolbarVisible)
+                form.ToolBar.Visible = workspaceOptions.ToolbarVisible;
 
 
             // Текст подсказки иконки в системном трее
@@ -158,13 +158,13 @@ namespace DWLManager.Workspace.State
             if (grid.AllowUserToOrderColumns != allowRegroup)
                 grid.AllowUserToOrderColumns = allowRegroup;
 
-            int[] val = (int[])Enum.GetValues(typeof(T));
+            int[] values = (int[])Enum.GetValues(typeof(T));
 
             foreach (DataGridViewColumn col in grid.Columns)
             {
                 bool? cond = null;
 
-                foreach (int item in val)
+                foreach (int item in values)
                 {
                     if (string.Compare(col.Name, ((T)(object)item).ToString(), true) == 0)
                         cond = ((displayed & item) == item);

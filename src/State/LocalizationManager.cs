@@ -15,21 +15,21 @@ namespace DWLManager.Workspace.State
         /// <summary>
         /// Настраивает интерфейс на местную культуру.
         /// </summary>
-        public static void Localize(IControl cont)
+        public static void Localize(IControl control)
         {
-            if (cont.DisplayControl != null)
+            if (control.DisplayControl != null)
             {
-                foreach (DataGridViewColumn col in cont.DisplayControl.Columns)
+                foreach (DataGridViewColumn col in control.DisplayControl.Columns)
                     CheckText(col);
             }
-            if (cont.ColumnsMenu != null)
-                ScanMenuItems(cont.ColumnsMenu.Items);
-            if (cont.ContextMenu != null)
-                ScanMenuItems(cont.ContextMenu.Items);
-            if (cont.MainMenu != null)
-                ScanMenuItems(cont.MainMenu.Items);
-            if (cont.ToolBar != null)
-                ScanMenuItems(cont.ToolBar.Items);
+            if (control.ColumnsMenu != null)
+                ScanMenuItems(control.ColumnsMenu.Items);
+            if (control.ContextMenu != null)
+                ScanMenuItems(control.ContextMenu.Items);
+            if (control.MainMenu != null)
+                ScanMenuItems(control.MainMenu.Items);
+            if (control.ToolBar != null)
+                ScanMenuItems(control.ToolBar.Items);
         }
 
         /// <summary>
